@@ -38,7 +38,7 @@ namespace AppServer
         {
             if (value is byte[]) return BitConverter.ToString((byte[])value);
             if (value is object[]) return string.Join(",", ((object[])value).Select(Text));
-            return Convert.ToString(value);
+            return value == null ? "null" : Convert.ToString(value);
         }
 
         /// <summary>Prints the call; every operation but ProgramLogin needs this session's login.</summary>
@@ -57,7 +57,7 @@ namespace AppServer
 
         public int ProgramLogin(object[] pDataIN, out object[] pDataOUT, out string pStError)
         {
-            string user = Text(pDataIN[0]);
+            string user = Convert.ToString(pDataIN[0]);
             Console.WriteLine("ProgramLogin(" + user + ")");
             loggedIn = user != "";
             pDataOUT = loggedIn ? new object[] { user } : null;
@@ -146,7 +146,7 @@ namespace AppServer
         public int EjecutarSQL(object[] pDataIN, out object[] pDataOUT, out string pStError)
         {
             Received("EjecutarSQL", pDataIN);
-            string statement = Text(pDataIN[0]);
+            string statement = Convert.ToString(pDataIN[0]);
             pDataOUT = statement == "" ? null : new object[] { statement, company };
             pStError = statement == "" ? "EjecutarSQL: the statement is empty" : "";
             return statement == "" ? 1 : 0;
