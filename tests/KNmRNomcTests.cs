@@ -39,11 +39,12 @@ namespace KNmRNomcBD.Tests
             return bridge.ProgramLogin(new object[] { user, "secret" }, out dataOut, out error);
         }
 
-        void Login()
+        object Login()
         {
             object dataOut;
             string error;
             Assert.Equal(0, Login("ana", out dataOut, out error));
+            return dataOut;
         }
 
         /// <summary>Drops every session as the server going away does, and serves again on the same address.</summary>
@@ -56,10 +57,7 @@ namespace KNmRNomcBD.Tests
         [Fact]
         public void ProgramLoginReturnsTheUser()
         {
-            object dataOut;
-            string error;
-            Assert.Equal(0, Login("ana", out dataOut, out error));
-            Assert.Equal(new object[] { "ana" }, (object[])dataOut);
+            Assert.Equal(new object[] { "ana" }, (object[])Login());
         }
 
         [Fact]
@@ -87,7 +85,7 @@ namespace KNmRNomcBD.Tests
         public void AsDataRequestSendsTheData()
         {
             Login();
-            Assert.Equal("nomina:dato:3", bridge.AS_DataRequest("nomina", new object[] { "dato", 3 }));
+            Assert.Equal("nomina:dato,3", bridge.AS_DataRequest("nomina", new object[] { "dato", 3 }));
         }
 
         [Fact]

@@ -82,7 +82,7 @@ namespace AppServer
 
         public object AS_DataRequest(string ProviderName, object[] Data)
         {
-            return Provider("AS_DataRequest", ProviderName, Data);
+            return Provider("AS_DataRequest", ProviderName, (object)Data);
         }
 
         public object AS_GetProviderNames()
