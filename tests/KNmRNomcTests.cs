@@ -79,6 +79,13 @@ namespace KNmRNomcBD.Tests
             object ownerData = null;
             Assert.Equal(DBNull.Value, bridge.AS_ApplyUpdates("empleados", new byte[] { 1, 2 }, 0, out errorCount, ref ownerData));
             Assert.Equal(0, errorCount);
+
+            // Under Mono the first call after the server goes away times out; a timed-out
+            // update is not sent again, and the rebuilt session takes the next one.
+            RestartServer();
+            COMException ex = Assert.Throws<COMException>(() => bridge.AS_ApplyUpdates("empleados", new byte[] { 1, 2 }, 0, out errorCount, ref ownerData));
+            Assert.StartsWith("System.TimeoutException", ex.Message);
+            Assert.Equal(DBNull.Value, bridge.AS_ApplyUpdates("empleados", new byte[] { 1, 2 }, 0, out errorCount, ref ownerData));
         }
 
         [Fact]
@@ -194,6 +201,13 @@ namespace KNmRNomcBD.Tests
             string error;
             Assert.Equal(0, bridge.EjecutarSQL(new object[] { "select 1" }, out dataOut, out error));
             Assert.Equal("select 1", ((object[])dataOut)[0]);
+
+            // Under Mono the first call after the server goes away times out; a timed-out
+            // statement is not run again, and the rebuilt session takes the next one.
+            RestartServer();
+            COMException ex = Assert.Throws<COMException>(() => bridge.EjecutarSQL(new object[] { "select 1" }, out dataOut, out error));
+            Assert.StartsWith("System.TimeoutException", ex.Message);
+            Assert.Equal(0, bridge.EjecutarSQL(new object[] { "select 1" }, out dataOut, out error));
         }
 
         [Fact]
@@ -247,10 +261,7 @@ namespace KNmRNomcBD.Tests
             object param = "2024", ownerData = null, dataOut;
             Assert.Equal("empleados:5:0:select:2024", bridge.AS_GetRecords("empleados", 5, out recsOut, 0, "select", ref param, ref ownerData));
 
-            RestartServer();
             string error;
-            Assert.Equal(0, bridge.EjecutarSQL(new object[] { "select 1" }, out dataOut, out error));
-
             Assert.Equal(1, Login("", out dataOut, out error));
             RestartServer();
             COMException ex = Assert.Throws<COMException>(() => bridge.AS_GetRecords("empleados", 5, out recsOut, 0, "select", ref param, ref ownerData));

@@ -37,10 +37,9 @@ namespace KNmRNomcBD
         /// </summary>
         private void InicializaServer() {
           Set_Appserver(g_valueA, g_valueB);
-          // Throws only when the login returns 1; a CommunicationException or TimeoutException
-          // during login returns 0, so a reconnect can seem to succeed and the retry that follows
-          // then fails on its own.
-          if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1) throw new COMException(g_Txterror);
+          // Throws when the login returns 1, and when a CommunicationException or TimeoutException
+          // during login returned 0 with 0 in g_data_out, so no retry runs on a session without a login.
+          if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1 || g_data_out is int) throw new COMException(g_Txterror);
         }
   
 
@@ -48,8 +47,8 @@ namespace KNmRNomcBD
         {
             g_valueA = valueA;
             g_valueB = valueB;
-            // Each call makes a new channel and drops the reference to the old one without closing
-            // it.
+            // Each call makes a new channel and aborts the old one, so no old connection is left open.
+            if (com != null) ((System.ServiceModel.IClientChannel)com).Abort();
             ServiceWrapper<IKNmRNomcWCF> client = new ServiceWrapper<IKNmRNomcWCF>(valueA, valueB);
             com = client.Channel;
         }
@@ -96,14 +95,12 @@ namespace KNmRNomcBD
                 object value = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 return value == null ? System.DBNull.Value : value;
             }
-            catch( System.TimeoutException)
+            catch( System.TimeoutException ex2)
             {
-                // A timeout also gets a reconnect and a retry, but the service may already have
-                // applied the first update before the timeout fired, so the same delta can be sent
-                // twice.
+                // A timeout gets a reconnect but no retry: the service may already have applied the
+                // update before the timeout fired, so sending the delta again could apply it twice.
                 this.InicializaServer();
-                object value = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                return value == null ? System.DBNull.Value : value;
+                throw new System.Runtime.InteropServices.COMException(ex2.GetType().FullName + Message);
             }
             catch (Exception ex)
             {
@@ -514,17 +511,11 @@ namespace KNmRNomcBD
                 pDataOUT = arPDout;
                 return result;
             }
-            catch (System.TimeoutException){
-                // The statement may already have run on the server when the timeout fired, so the
-                // retry can run it a second time.
-                this.InicializaServer();             
-                object[] arPDin;
-                arPDin = (object[])pDataIN;
-                object[] arPDout;
-                int result;
-                result = com.EjecutarSQL(arPDin, out arPDout, out pStError);
-                pDataOUT = arPDout;
-                return result;
+            catch (System.TimeoutException ex3){
+                // A timeout gets a reconnect but no retry: the statement may already have run on the
+                // server when the timeout fired, so running it again could run it twice.
+                this.InicializaServer();
+                throw new System.Runtime.InteropServices.COMException(ex3.GetType().FullName + "  " + Message);
             }
             catch (Exception ex4){
                 throw new System.Runtime.InteropServices.COMException(ex4.GetType().FullName + "  " + ex4.Message);
