@@ -11,7 +11,7 @@ namespace KNmRNomcBD
     [Guid("C26D7117-58CE-4501-9F69-2C3D21D4E67B")]
     public interface IGatewayClient
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string host, string port);
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
         int Generic(object pDataIN, out object pDataOUT);
         DateTime BuscarFechaServidor();

@@ -20,8 +20,8 @@ namespace KNmRNomcBD
         object g_data_in;
         object g_data_out;
         string g_Txterror;
-        string g_valueA;
-        string g_valueB;
+        string g_host;
+        string g_port;
         /// <summary>
         /// Shown to users after a timeout or a dropped connection, joined to the exception type
         /// name.
@@ -36,20 +36,20 @@ namespace KNmRNomcBD
         /// call, since both store those values in the g_ fields.
         /// </summary>
         private void InicializaServer() {
-          Set_Appserver(g_valueA, g_valueB);
+          Set_Appserver(g_host, g_port);
           // Throws when the login returns 1, and when a CommunicationException or TimeoutException
           // during login returned 0 with 0 in g_data_out, so no retry runs on a session without a login.
           if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1 || g_data_out is int) throw new COMException(g_Txterror);
         }
   
 
-   public void Set_Appserver(string valueA, string valueB)
+   public void Set_Appserver(string host, string port)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_host = host;
+            g_port = port;
             // Each call makes a new channel and aborts the old one, so no old connection is left open.
             if (com != null) ((System.ServiceModel.IClientChannel)com).Abort();
-            ServiceWrapper<IKNmRNomcWCF> client = new ServiceWrapper<IKNmRNomcWCF>(valueA, valueB);
+            ServiceWrapper<IKNmRNomcWCF> client = new ServiceWrapper<IKNmRNomcWCF>(host, port);
             com = client.Channel;
         }
 
