@@ -447,9 +447,7 @@ namespace KNmRNomcBD
             try {
                 object[] arrData;
                 arrData = (object[])pDataIN;
-                int result;
-                result = com.GenerarRMT(arrData);
-                return result;
+                return com.GenerarRMT(arrData);
             }
             catch (System.ServiceModel.FaultException ex1){
                 throw new COMException(ex1.Message);
