@@ -4,7 +4,7 @@ using KNmRNomcBD;
 namespace Example
 {
     /// <summary>
-    /// Plays the desktop client: Example.exe host port user password. Logs in, calls each job once
+    /// Plays the desktop client: Example.exe host port user password. Logs in, calls each operation once
     /// and prints what comes back.
     /// </summary>
     static class Program
